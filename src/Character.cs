@@ -288,9 +288,9 @@ public class Character : MonoBehaviour {
             
         }
         else if (other.tag.Contains("shark")) {
-            // The int range gives 0..100. A chance of 1 always snatches, and 0 still snatches on a
-            // roll of 0. isShark stops a second snatch.
-            if (Random.Range(0, 101) <= ((100.0f) * sharkAttackChance) && !isShark) {
+            // The int range gives 1..100. A chance of 1 always snatches, and 0 never does.
+            // isShark stops a second snatch.
+            if (Random.Range(1, 101) <= ((100.0f) * sharkAttackChance) && !isShark) {
                 isShark = true;
                 // The suffix is added once; the spawned shark gets this name as its target.
                 if (!gameObject.name.Contains("target")) {

@@ -221,8 +221,8 @@ public class Enemy : MonoBehaviour {
             
         }
         else if (other.tag.Contains("shark")) {
-            // Same 0..100 roll as the player's.
-            if (Random.Range(0, 101) <= ((100.0f) * sharkAttackChance) && !isShark) {
+            // Same 1..100 roll as the player's.
+            if (Random.Range(1, 101) <= ((100.0f) * sharkAttackChance) && !isShark) {
                 isShark = true;
                 if (!gameObject.name.Contains("target")) {
                     gameObject.name = gameObject.name + "_target";

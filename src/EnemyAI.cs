@@ -14,6 +14,7 @@ public class EnemyAI : MonoBehaviour {
     public float outDangerCoolDownTime = 1f;
     
     private bool isOnDanger = false;
+    private int dangerZones = 0;
 
     private GameObject playerBalloon;
     private Vector2 direction;
@@ -103,7 +104,9 @@ public class EnemyAI : MonoBehaviour {
 
     private void OnTriggerEnter2D(Collider2D other) {
         if (other.tag.Contains("danger")) {
+            dangerZones++;
             isOnDanger = true;
+            CancelInvoke("invokeOffDanger");
         }
     }
 
@@ -111,8 +114,10 @@ public class EnemyAI : MonoBehaviour {
     {
         if (other.tag.Contains("danger"))
         {
-            // Danger stays set for outDangerCoolDownTime seconds after leaving.
-            Invoke("invokeOffDanger", outDangerCoolDownTime);
+            // Danger stays set for outDangerCoolDownTime seconds after leaving the last zone.
+            if (--dangerZones == 0) {
+                Invoke("invokeOffDanger", outDangerCoolDownTime);
+            }
         }
     }
 

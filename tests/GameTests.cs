@@ -219,6 +219,16 @@ public class GameTests {
     public void Shark() {
         Level level = new Level();
         Collider2D shark = Level.Thing("sharkZone", "shark", new Vector3(0, -4, 0));
+        level.player.sharkAttackChance = 0;
+        level.enemy.sharkAttackChance = 0;
+        for (int i = 0; i < 1000; i++) {
+            Touch(level.player, shark);
+            Touch(level.enemy, shark);
+        }
+        Assert.Equal("Player", level.player.name);
+        Assert.Equal("Enemy", level.enemy.name);
+
+        level.player.sharkAttackChance = 1;
         level.player.speed = 0.05f;
         level.Run(0.02f);
         Touch(level.player, shark);
@@ -328,6 +338,18 @@ public class GameTests {
         Assert.True(level.enemy.isMovingRight);
         level.Run(1);
         Assert.True(level.enemy.isMovingLeft);
+
+        // Back in danger within the cool-down, or still in an overlapping zone, it stays in danger.
+        Collider2D other = Level.Thing("danger2", "danger", new Vector3(0, 0, 0));
+        level.enemy.transform.position = new Vector3(-1, 0, 0);
+        Touch(level.enemy, danger);
+        level.enemy.SendMessage("OnTriggerExit2D", danger);
+        level.Run(0.5f);
+        Touch(level.enemy, danger);
+        Touch(level.enemy, other);
+        level.enemy.SendMessage("OnTriggerExit2D", danger);
+        level.Run(1.5f);
+        Assert.True(level.enemy.isMovingRight);
     }
 
     [Fact]
