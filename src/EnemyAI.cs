@@ -34,8 +34,8 @@ public class EnemyAI : MonoBehaviour {
         // Both zone markers must exist in the scene, or Start throws here.
         randomZoneTopLeft = GameObject.Find("randomZoneTopLeft").transform.position;
         randomZoneBotRight = GameObject.Find("randomZoneBotRight").transform.position;
-        createRandomTartget();
-        InvokeRepeating("createRandomTartget", changeRandomTargetTime, changeRandomTargetTime);
+        createRandomTarget();
+        InvokeRepeating("createRandomTarget", changeRandomTargetTime, changeRandomTargetTime);
 
         InvokeRepeating("CustomUpdate", 0.5f, 0.5f);
 
@@ -95,7 +95,7 @@ public class EnemyAI : MonoBehaviour {
         direction.y = randomTarget.y - transform.position.y;
     }
 
-    void createRandomTartget() {
+    void createRandomTarget() {
         float x = Random.Range(randomZoneTopLeft.x, randomZoneBotRight.x);
         // y runs from the bottom corner up to the top corner.
         float y = Random.Range(randomZoneBotRight.y, randomZoneTopLeft.y);
