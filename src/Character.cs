@@ -290,7 +290,7 @@ public class Character : MonoBehaviour {
         else if (other.tag.Contains("shark")) {
             // The int range gives 1..100. A chance of 1 always snatches, and 0 never does.
             // isShark stops a second snatch.
-            if (Random.Range(1, 101) <= ((100.0f) * sharkAttackChance) && !isShark) {
+            if (Random.Range(1, 101) <= 100.0f * sharkAttackChance && !isShark) {
                 isShark = true;
                 // The suffix is added once; the spawned shark gets this name as its target.
                 if (!gameObject.name.Contains("target")) {
@@ -300,9 +300,7 @@ public class Character : MonoBehaviour {
                 //sync shark
                 speed = 0;
                 GetComponent<Rigidbody2D>().isKinematic = true;
-                GameObject g = Instantiate(shark, transform.position, transform.rotation).gameObject;
-                sharkTarget s = g.GetComponent<sharkTarget>();
-                s.target = gameObject.name;
+                Instantiate(shark, transform.position, transform.rotation).GetComponent<sharkTarget>().target = gameObject.name;
 
                 if (isMultiplayerCharacter) {
                     SendUpdate('s');

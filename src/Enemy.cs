@@ -222,7 +222,7 @@ public class Enemy : MonoBehaviour {
         }
         else if (other.tag.Contains("shark")) {
             // Same 1..100 roll as the player's.
-            if (Random.Range(1, 101) <= ((100.0f) * sharkAttackChance) && !isShark) {
+            if (Random.Range(1, 101) <= 100.0f * sharkAttackChance && !isShark) {
                 isShark = true;
                 if (!gameObject.name.Contains("target")) {
                     gameObject.name = gameObject.name + "_target";
@@ -231,9 +231,7 @@ public class Enemy : MonoBehaviour {
                 //sync shark
                 speed = 0;
                 GetComponent<Rigidbody2D>().isKinematic = true;
-                GameObject g = Instantiate(shark, transform.position, transform.rotation).gameObject;
-                sharkTarget s = g.GetComponent<sharkTarget>();
-                s.target = gameObject.name;
+                Instantiate(shark, transform.position, transform.rotation).GetComponent<sharkTarget>().target = gameObject.name;
             }
         }
         else if (other.tag.Contains("death"))
