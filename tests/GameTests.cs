@@ -41,7 +41,7 @@ public class GameTests {
 
         p.isMovingRight = false;
         p.isMovingLeft = true;
-        level.Run(0.02f);
+        level.Run(Level.FrameTime);
         Assert.Equal(1, p.transform.rotation.y);
         Assert.True(p.speed < 0);
         level.Run(0.5f);
@@ -58,7 +58,7 @@ public class GameTests {
     public void Flap() {
         Level level = new Level();
         Rigidbody2D body = level.player.GetComponent<Rigidbody2D>();
-        level.Run(0.02f);
+        level.Run(Level.FrameTime);
         level.player.OnUpButtonPressed();
         Assert.Equal(-0.8f, body.gravityScale);
         level.Run(0.3f);
@@ -230,16 +230,16 @@ public class GameTests {
 
         level.player.sharkAttackChance = 1;
         level.player.speed = 0.05f;
-        level.Run(0.02f);
+        level.Run(Level.FrameTime);
         Touch(level.player, shark);
         Assert.Equal("Player_target", level.player.name);
         Assert.Equal(0, level.player.speed);
         Assert.True(level.player.GetComponent<Rigidbody2D>().isKinematic);
-        level.Run(0.02f);
+        level.Run(Level.FrameTime);
         AssertDead(level.player);
 
         Touch(level.player, shark);
-        level.Run(0.02f);
+        level.Run(Level.FrameTime);
         Assert.Single(Sounds(level), "death");
     }
 
@@ -262,7 +262,7 @@ public class GameTests {
         }
 
         p.isMovingLeft = true;
-        level.Run(0.02f);
+        level.Run(Level.FrameTime);
         Expect('g');
         p.isMovingLeft = false;
         p.OnUpButtonPressed();
@@ -355,7 +355,7 @@ public class GameTests {
     [Fact]
     public void BackgroundMusicPlaysOneOfItsClips() {
         Level level = new Level();
-        level.Run(0.02f);
+        level.Run(Level.FrameTime);
         AudioClip played = Assert.Single(level.music.GetComponent<AudioSource>().played);
         Assert.Contains(played, level.music.arr);
     }
@@ -363,7 +363,7 @@ public class GameTests {
     [Fact]
     public void BordersFitTheScreen() {
         Level level = new Level();
-        level.Run(0.02f);
+        level.Run(Level.FrameTime);
         Assert.Equal(25, level.borders.topWall.size.x, 3);
         Assert.Equal(5.5f, level.borders.topWall.offset.y, 3);
         Assert.Equal(-25 / 3f, level.borders.leftFlag.position.x, 3);
